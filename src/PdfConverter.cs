@@ -77,10 +77,7 @@ namespace Common.PDF
                     rasterizer.Close();
                 }
                 err = string.Empty;
-                // The result of the inner conversion is ignored, so this returns true even when
-                // writing failed, and err and file_name come from the inner call.
-                DoConvert(imgs, dest_dir, out err, out file_name);
-                return true;
+                return DoConvert(imgs, dest_dir, out err, out file_name);
             }
             catch (System.IO.FileLoadException ex)
             {

@@ -45,8 +45,7 @@ namespace Common.PDF
 
                         var pages = pdfDocSrc.GetNumberOfPages();
 
-                        // A one-page PDF is copied as it is; metadata is set only on the open
-                        // source document, which is never saved, so the copy keeps its original
+                        // A one-page PDF is copied as it is, then the copy is stamped with the
                         // author and language.
                         if (pages == 1)
                         {
@@ -64,6 +63,7 @@ namespace Common.PDF
                             pdfDocumentInfoRes.SetAuthor(author.ToString());
                             pdfDocumentInfoRes.SetMoreInfo("Lang", lang);
                             pdfDocSrc.Close();
+                            PdfTools.AddPdfInfo(file_name, lang, author.ToString());
 
                             Files.Add(file_name);
                             return;
