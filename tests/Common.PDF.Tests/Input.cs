@@ -6,8 +6,6 @@ using System.Text;
 
 using iTextSharp.text.pdf;
 
-using Common.PDF;
-
 namespace Common.PDF.Tests
 {
     /// <summary>
