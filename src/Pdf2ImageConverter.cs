@@ -23,7 +23,6 @@ namespace Common.PDF
                 Compression = CompressionMethod.JPEG
             };
 
-            // The collection is not disposed, so native page buffers live until finalization.
             var images = new MagickImageCollection();
             images.Read(file, m_readSettings);
 
@@ -35,6 +34,7 @@ namespace Common.PDF
 
                 result.Add(img);
             }
+            images.Dispose();
 
             return result;
         }

@@ -57,9 +57,7 @@ namespace Common.PDF
 
                 using (var rasterizer = new GhostscriptRasterizer())
                 {
-                    // The source is opened with write access, so a read-only or locked file fails
-                    // here.
-                    using (var stream = new FileStream(old_file, FileMode.Open, FileAccess.ReadWrite))
+                    using (var stream = new FileStream(old_file, FileMode.Open, FileAccess.Read))
                     {
                         rasterizer.Open(stream);
 
@@ -77,7 +75,9 @@ namespace Common.PDF
                     rasterizer.Close();
                 }
                 err = string.Empty;
-                return DoConvert(imgs, dest_dir, out err, out file_name);
+                var result = DoConvert(imgs, dest_dir, out err, out file_name);
+                imgs.ForEach(i => i.Dispose());
+                return result;
             }
             catch (System.IO.FileLoadException ex)
             {

@@ -92,8 +92,6 @@ namespace Common.PDF
                     case ".tif":
                     case ".tiff":
                     case ".png":
-                        // The bitmap is never disposed, so the source image file stays locked
-                        // until collection.
                         var img = new Bitmap(file.FullName);
 
                         var export = new ExportPdfOnePage(dir);
@@ -101,6 +99,7 @@ namespace Common.PDF
                         var authorInteger = author ?? -1;
 
                         export.Export(img, lang, authorInteger, surfix);
+                        img.Dispose();
                         Files.Add(export.FileInfo.FullName);
                         break;
                     default:
@@ -159,6 +158,7 @@ namespace Common.PDF
                         var authorInteger = author ?? -1;
 
                         export.Export(img, lang, authorInteger, surfix);
+                        img.Dispose();
                         Files.Add(export.FileInfo.FullName);
                         break;
                     default:

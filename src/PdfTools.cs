@@ -113,6 +113,7 @@ namespace Common.PDF
             // owner password.
             if (!reader.IsOpenedWithFullPermission())
             {
+                pdfSrc.Close();
                 throw new Exception("Nie można ustawić hasła do pliku ponieważ plik jest zabezpieczony");
             }
 

@@ -46,8 +46,20 @@ namespace Common.PDF.Tests
             var pdf = Input.Pdf(Input.NewDir(), 2);
             var dest = Input.NewDir();
 
-            Assert.True(PdfConverter.DoConvert(pdf, dest, out var err, out var file_name));
+            // The source can't be opened for writing, as with a read-only file.
+            Input.Immutable(pdf, true);
+            bool converted;
+            string err, file_name;
+            try
+            {
+                converted = PdfConverter.DoConvert(pdf, dest, out err, out file_name);
+            }
+            finally
+            {
+                Input.Immutable(pdf, false);
+            }
 
+            Assert.True(converted, err);
             Assert.Equal(string.Empty, err);
             Assert.Equal(dest, Path.GetDirectoryName(file_name));
             Assert.Matches(@"^scan_\d{8}_\d{6}\.pdf$", Path.GetFileName(file_name));

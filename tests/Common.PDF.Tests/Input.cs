@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -51,6 +52,21 @@ namespace Common.PDF.Tests
         {
             var reader = new PdfReader(file);
             return Enumerable.Range(1, reader.NumberOfPages).Select(i => reader.GetPageSize(i).Width).ToArray();
+        }
+
+        /// <summary>
+        /// Sets or clears the immutable flag, which refuses writing even to root (tests run as root).
+        /// </summary>
+        public static void Immutable(string file, bool on)
+        {
+            using (var chattr = Process.Start("chattr", new[] { on ? "+i" : "-i", file }))
+            {
+                chattr.WaitForExit();
+                if (chattr.ExitCode != 0)
+                {
+                    throw new InvalidOperationException("chattr failed on " + file);
+                }
+            }
         }
 
         /// <summary>
