@@ -17,9 +17,7 @@ namespace Common.PDF
             try
             {
                 var fileInfo = new FileInfo(file);
-                // The temp name depends only on the file name, so two files with the same name
-                // processed at once would share it.
-                var outFile = Path.Combine(Path.GetTempPath(), fileInfo.Name);
+                var outFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + fileInfo.Name);
 
                 PdfDocument pdfDocSrc = new(new PdfReader(file));
                 PdfDocument pdfDocumentTmp = new(new PdfWriter(outFile));

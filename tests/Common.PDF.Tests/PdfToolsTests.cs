@@ -13,7 +13,9 @@ namespace Common.PDF.Tests
         [Fact]
         public void AddPdfInfo_IsReadBackByGetAuthorAndGetLang()
         {
-            var file = Input.Pdf(Input.NewDir(), 2);
+            // A file right in the temp folder, where AddPdfInfo writes its temporary copy.
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            File.Move(Input.Pdf(Input.NewDir(), 2), file);
 
             PdfTools.AddPdfInfo(file, "it-IT", "99");
 
