@@ -16,7 +16,7 @@ namespace Common.PDF
         {
             var result = new List<Image>();
 
-            var m_readSettings = new MagickReadSettings()
+            var readSettings = new MagickReadSettings()
             {
                 Density = new Density(dpi, dpi),
                 UseMonochrome = true,
@@ -24,13 +24,13 @@ namespace Common.PDF
             };
 
             var images = new MagickImageCollection();
-            images.Read(file, m_readSettings);
+            images.Read(file, readSettings);
 
-            foreach (var i in images)
+            foreach (var page in images)
             {
                 // Pages pass through a Base64 JPEG string to become System.Drawing images, which
                 // costs memory on large pages.
-                var img = ((MagickImage)i).ToBase64(MagickFormat.Jpg).Base64ToImage();
+                var img = page.ToBase64(MagickFormat.Jpg).Base64ToImage();
 
                 result.Add(img);
             }
