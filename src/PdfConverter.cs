@@ -68,7 +68,6 @@ namespace Common.PDF
                             Image img = rasterizer.GetPage(500, pageNumber);
 
                             imgs.Add((System.Drawing.Bitmap)img);
-                            img = null;
                         }
                         stream.Close();
                     }
