@@ -115,9 +115,9 @@ namespace Common.PDF
                 throw new Exception("Nie można ustawić hasła do pliku ponieważ plik jest zabezpieczony");
             }
 
-            // The same password is used for user and owner; 2052 is the permissions mask and
-            // metadata stays unencrypted.
-            var writeProperties = new WriterProperties().SetStandardEncryption(bytePass, bytePass, 2052, EncryptionConstants.ENCRYPTION_AES_128 | EncryptionConstants.DO_NOT_ENCRYPT_METADATA);
+            // The same password is used for user and owner; printing is allowed and metadata
+            // stays unencrypted.
+            var writeProperties = new WriterProperties().SetStandardEncryption(bytePass, bytePass, EncryptionConstants.ALLOW_PRINTING, EncryptionConstants.ENCRYPTION_AES_128 | EncryptionConstants.DO_NOT_ENCRYPT_METADATA);
 
             var writer = new PdfWriter(tempFile, writeProperties);
             pdfSrc.Close();

@@ -46,6 +46,7 @@ namespace iText.Kernel.Pdf
     /// </summary>
     public static class EncryptionConstants
     {
+        public const int ALLOW_PRINTING = 2052;
         public const int ENCRYPTION_AES_128 = 2;
         public const int DO_NOT_ENCRYPT_METADATA = 8;
     }
