@@ -57,11 +57,11 @@ namespace Common.PDF
                             // calls in the same second with the same n.
                             File.Copy(pdf_file, file_name);
 
-                            var pdfDocumentInfoRes = pdfDocSrc.GetDocumentInfo();
+                            var pdfDocumentInfoSrc = pdfDocSrc.GetDocumentInfo();
                             // A null author becomes an empty string here, while the image path
                             // below uses -1.
-                            pdfDocumentInfoRes.SetAuthor(author.ToString());
-                            pdfDocumentInfoRes.SetMoreInfo("Lang", lang);
+                            pdfDocumentInfoSrc.SetAuthor(author.ToString());
+                            pdfDocumentInfoSrc.SetMoreInfo("Lang", lang);
                             pdfDocSrc.Close();
                             PdfTools.AddPdfInfo(file_name, lang, author.ToString());
 
